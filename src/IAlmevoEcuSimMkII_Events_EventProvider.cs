@@ -230,10 +230,10 @@ namespace GalmeRen
         }
 
         // IDisposable
-        // Dispose does the same thing as our destructor
+        // Dispose unadvises all sinks and releases the connection point
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
     }

@@ -6,7 +6,7 @@ namespace GalmeRen
     {
         // Unadvises the sinks of all three events and releases the connection point, as the
         // remove accessors do for the last sink. With no handler added it does nothing.
-        public void Finalize()
+        private void Cleanup()
         {
             lock (this)
             {
