@@ -25,7 +25,6 @@ namespace GalmeRen
         private void Init()
         {
             // First find the connection point
-            System.Runtime.InteropServices.ComTypes.IConnectionPoint ConnectionPoint = null;
             // This GUID selects the event interface the coclass raises through. It must match that
             // interface exactly, or FindConnectionPoint fails with a COMException and no sink is
             // registered.
@@ -33,8 +32,7 @@ namespace GalmeRen
 
             // Ask the ConnectionPointContainer for the connection
             // point that matches the event interface GUID emitted by the coclass
-            m_ConnectionPointContainer.FindConnectionPoint(ref guidConnectionPointGuid, out ConnectionPoint);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ConnectionPoint;
+            m_ConnectionPointContainer.FindConnectionPoint(ref guidConnectionPointGuid, out m_ConnectionPoint);
 
             // Instantiate the ArrayList to hold the helper classes
             m_aEventSinkHelpers = new System.Collections.ArrayList();
