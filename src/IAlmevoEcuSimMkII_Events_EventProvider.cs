@@ -56,11 +56,9 @@ namespace GalmeRen
                     // same delegate twice creates two sinks, and each needs its own remove.
                     IAlmevoEcuSimMkII_Events_SinkHelper ahelper = new IAlmevoEcuSimMkII_Events_SinkHelper();
 
-                    int cookie = 0;
                     // Advise runs before the helper is stored. If Advise throws, nothing is
                     // recorded and there is no cookie to clean up.
-                    m_ConnectionPoint.Advise(ahelper, out cookie);
-                    ahelper.m_dwCookie = cookie;
+                    m_ConnectionPoint.Advise(ahelper, out ahelper.m_dwCookie);
                     ahelper.m_OnConnectedDelegate = value;
                     m_aEventSinkHelpers.Add(ahelper);
                 }
@@ -123,9 +121,7 @@ namespace GalmeRen
 
                     IAlmevoEcuSimMkII_Events_SinkHelper ahelper = new IAlmevoEcuSimMkII_Events_SinkHelper();
 
-                    int cookie = 0;
-                    m_ConnectionPoint.Advise(ahelper, out cookie);
-                    ahelper.m_dwCookie = cookie;
+                    m_ConnectionPoint.Advise(ahelper, out ahelper.m_dwCookie);
                     // Same steps as OnConnected, except the delegate is stored in the disconnect
                     // slot.
                     ahelper.m_OnDisconnectedDelegate = value;
@@ -179,9 +175,7 @@ namespace GalmeRen
 
                     IAlmevoEcuSimMkII_Events_SinkHelper ahelper = new IAlmevoEcuSimMkII_Events_SinkHelper();
 
-                    int cookie = 0;
-                    m_ConnectionPoint.Advise(ahelper, out cookie);
-                    ahelper.m_dwCookie = cookie;
+                    m_ConnectionPoint.Advise(ahelper, out ahelper.m_dwCookie);
                     // Same steps as OnConnected, except the delegate is stored in the
                     // listener-data slot.
                     ahelper.m_OnListenerDataDelegate = value;
