@@ -1,6 +1,5 @@
 namespace GalmeRen
 {
-    using System;
     using System.Runtime.InteropServices;
 
     // The COM source interface that the coclass raises its events through. Its GUID is the one

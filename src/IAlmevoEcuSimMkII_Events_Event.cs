@@ -1,6 +1,5 @@
 namespace GalmeRen
 {
-    using System;
     using System.Runtime.InteropServices;
 
     // The .NET event interface of the coclass's events. The attribute tells the runtime which

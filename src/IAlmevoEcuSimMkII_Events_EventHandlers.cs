@@ -1,7 +1,5 @@
 namespace GalmeRen
 {
-    using System;
-
     // Handler of the OnConnected event
     public delegate void IAlmevoEcuSimMkII_Events_OnConnectedEventHandler();
 

@@ -1,7 +1,5 @@
 namespace GalmeRen
 {
-    using System;
-
     internal sealed partial class IAlmevoEcuSimMkII_Events_EventProvider
     {
         // Unadvises the sinks of all three events and releases the connection point, as the

@@ -1,7 +1,5 @@
 namespace GalmeRen
 {
-    using System;
-
     // The sink advised on the connection point for one added handler. Only the delegate of the
     // event it was added to is set; the calls of the other two events do nothing.
     internal sealed class IAlmevoEcuSimMkII_Events_SinkHelper : IAlmevoEcuSimMkII_Events
